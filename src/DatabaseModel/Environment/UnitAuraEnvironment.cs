@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using DotaHIT.DatabaseModel.Abilities;
+using DotaHIT.DatabaseModel.Interfaces;
+using DotaHIT.DatabaseModel.DataTypes;
+using DotaHIT.Jass.Native.Types;
+
+namespace DotaHIT.DatabaseModel.Environment
+{
+    /// <summary>
+    /// Group of units whose aura abilities are applied to one another as buffs.
+    /// </summary>
+    public class UnitAuraEnvironment : List<unit>
+    {
+        public UnitAuraEnvironment()
+        {
+        }
+
+        public UnitAuraEnvironment(int capacity) : base(capacity)
+        {
+        }
+
+        public UnitAuraEnvironment(IEnumerable<unit> collection) : base(collection)
+        {
+        }
+
+        public void BeginInteraction()
+        {
+            foreach (unit u in this)
+            {
+                // Only auras that can target the holder or its friends or allies are taken; each
+                // unit's own aura is checked against itself too.
+                DBABILITIES aur = u.acquiredAbilities.GetSpecific(AbilitySpecs.IsAura, AbilityMatchType.Intersects, TargetType.Self | TargetType.Friend | TargetType.Ally | TargetType.Allies);
+                foreach (DBABILITY d in aur)
+                {
+                    foreach (unit au in this)
+                    {
+                        // Buffs are added without removing earlier ones, so calling this twice
+                        // adds each matching aura again.
+                        if (d.TargetsMatch(au)) au.Buffs.Add(d);
+                    }
+                }
+            }
+        }
+
+        public void EndInteraction()
+        {
+
+        }
+    }
+}
