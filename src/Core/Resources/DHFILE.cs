@@ -85,7 +85,7 @@ namespace DotaHIT.Core.Resources
                     {
                         // The shell key may be missing for extensions never registered, hence the
                         // null check before listing its subkeys.
-                        if(current.Starter.Shell.RegistryKey != null && new List<string>(current.Starter.Shell.RegistryKey.GetSubKeyNames()).Contains("Open with DotA H.I.T."))
+                        if(current.Starter.Shell.RegistryKey != null && new List<string>(current.Starter.Shell.RegistryKey.GetSubKeyNames()).Exists(name => string.Equals(name, "Open with DotA H.I.T.", StringComparison.OrdinalIgnoreCase)))
                         {
                             current.Starter.Shell.Writable = true;
                             current.Starter.Shell.RegistryKey.DeleteSubKeyTree("Open with DotA H.I.T.");

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Collections.Generic;
-using DotaHIT.DatabaseModel.Interfaces;
 
 namespace DotaHIT.DatabaseModel.Abilities
 {

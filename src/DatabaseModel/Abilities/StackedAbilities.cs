@@ -58,13 +58,13 @@ namespace DotaHIT.DatabaseModel.Abilities
             AddLast(a);
         }
         /// <summary>
-        /// This base version only calls Stack on the entries already held and does not add the
-        /// given ability itself.
+        /// The entries already held react to the given ability, then it is added.
         /// </summary>
         public virtual void Stack(DBABILITY a)
         {
             foreach (var dba in this)
                 dba.Stack(a);
+            Add(a);
         }
 
         /// <summary>

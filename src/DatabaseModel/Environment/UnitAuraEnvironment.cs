@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DotaHIT.DatabaseModel.Abilities;
-using DotaHIT.DatabaseModel.Interfaces;
 using DotaHIT.DatabaseModel.DataTypes;
 using DotaHIT.Jass.Native.Types;
 

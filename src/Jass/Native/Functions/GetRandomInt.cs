@@ -21,8 +21,9 @@ namespace DotaHIT.Jass.Native.Functions
         protected override DHJassValue Run()
         {
             // Native for a random integer. It draws from the executor's shared Random, so the
-            // results depend on that generator's seed and on every earlier draw.
-            return new DHJassInt(null, DHJassExecutor.randomizer.Next(args["lowBound"].IntValue, args["highBound"].IntValue));
+            // results depend on that generator's seed and on every earlier draw. Both bounds can
+            // be drawn.
+            return new DHJassInt(null, DHJassExecutor.randomizer.Next(args["lowBound"].IntValue, args["highBound"].IntValue + 1));
         }
     }
     #endregion

@@ -5,6 +5,22 @@ using DotaHIT.Jass.Types;
 
 namespace DotaHIT.Jass.Native.Functions
 {
+    public class Player : DHJassNativeFunction
+    {
+        public Player()
+        {
+            CreateArguments(new DHJassInt("number"));
+        }
+
+        protected override DHJassValue Run()
+        {
+            // Players 0 to 15; any other number gives null.
+            int number = args["number"].IntValue;
+            if (number < 0 || number >= Types.player.players.Length) return new DHJassHandle(null, 0);
+            return new DHJassHandle(null, Types.player.players[number].handle);
+        }
+    }
+
     public class ForceEnumEnemies : DHJassNativeFunction
     {
         public ForceEnumEnemies()
@@ -472,8 +488,8 @@ namespace DotaHIT.Jass.Native.Functions
             }
             else
             {
-                // The unit's ID is returned as its name, not a display name.
-                retVal = (string)u.ID;
+                // The unit's name, from its type's profile.
+                retVal = u.name;
             }
             return new DHJassString(null, retVal);
         }

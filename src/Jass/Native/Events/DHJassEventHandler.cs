@@ -1,0 +1,4 @@
+namespace DotaHIT.Jass.Native.Events
+{
+    public delegate void DHJassEventHandler(object sender, DHJassEventArgs e);
+}

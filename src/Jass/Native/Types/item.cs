@@ -1,0 +1,6 @@
+namespace DotaHIT.Jass.Native.Types
+{
+    public class item : widget
+    {
+    }
+}
