@@ -39,10 +39,10 @@ namespace DotaHIT.Core.Resources
                     else
                     {
                         string currentAssociation = current.Starter.Shell.Open.Command ?? "";
-                        // Keeps only the executable path before the first quote and compares file
-                        // names without extension, so a copy run from another folder still counts
-                        // as this tool.
-                        currentAssociation = Path.GetFileNameWithoutExtension(currentAssociation.Split('"')[0]);
+                        // Keeps only the executable path, quoted or not, up to the next quote and
+                        // compares file names without extension, so a copy run from another folder
+                        // still counts as this tool.
+                        currentAssociation = Path.GetFileNameWithoutExtension(currentAssociation.TrimStart('"').Split('"')[0]);
                         if (currentAssociation == Path.GetFileNameWithoutExtension(Application.ExecutablePath))
                         {
                             current.Starter.Shell.Writable = true;

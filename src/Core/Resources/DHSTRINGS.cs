@@ -144,7 +144,7 @@ namespace DotaHIT.Core.Resources
         public static string GetDisabledTextureString(string enabledTextureString)
         {
             // Goes up two directory levels. For example, "A\B\C\BTNX.blp" becomes
-            // "A\CommandButtonsDisabled\DISBTNX.blp".
+            // "A\B\CommandButtonsDisabled\DISBTNX.blp".
             string fileDirectory = Path.GetDirectoryName(Path.GetDirectoryName(enabledTextureString));
             string filename = Path.GetFileName(enabledTextureString);
             // The file name has PASBTN turned into BTN before DIS is added.
