@@ -30,11 +30,7 @@ namespace DotaHIT.Jass
 
         public override DHJassValue Evaluate(DHJassFrame frame)
         {
-            object variable = frame.Find(Name);
-            DHJassValue value = Index == null ? variable as DHJassValue : (variable as DHJassArray)?[Index.Evaluate(frame).IntValue];
-            if (value == null)
-                throw new InvalidOperationException("'" + Name + "' is " + (Index == null ? "an array" : "not an array"));
-            return value;
+            return frame.Find(Name, Index);
         }
     }
 

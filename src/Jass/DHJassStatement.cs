@@ -20,14 +20,17 @@ namespace DotaHIT.Jass
         public DHJassValue ReturnValue;
 
         /// <summary>
-        /// A local, else a global: a DHJassValue or, for an array, a DHJassArray.
+        /// A local, else a global: the variable, or the element of an array at the index.
         /// </summary>
-        public object Find(string name)
+        public DHJassValue Find(string name, DHJassExpression index)
         {
             object variable;
-            if (Locals.TryGetValue(name, out variable) || DHJassExecutor.Globals.TryGetValue(name, out variable))
-                return variable;
-            throw new InvalidOperationException("Unknown variable '" + name + "'");
+            if (!Locals.TryGetValue(name, out variable) && !DHJassExecutor.Globals.TryGetValue(name, out variable))
+                throw new InvalidOperationException("Unknown variable '" + name + "'");
+            DHJassValue value = index == null ? variable as DHJassValue : (variable as DHJassArray)?[index.Evaluate(this).IntValue];
+            if (value == null)
+                throw new InvalidOperationException("'" + name + "' is " + (index == null ? "an array" : "not an array"));
+            return value;
         }
     }
 
@@ -92,11 +95,7 @@ namespace DotaHIT.Jass
 
         public override DHJassFlow Execute(DHJassFrame frame)
         {
-            object variable = frame.Find(Name);
-            DHJassValue target = Index == null ? variable as DHJassValue : (variable as DHJassArray)?[Index.Evaluate(frame).IntValue];
-            if (target == null)
-                throw new InvalidOperationException("'" + Name + "' is " + (Index == null ? "an array" : "not an array"));
-            target.SetValue(Value.Evaluate(frame));
+            frame.Find(Name, Index).SetValue(Value.Evaluate(frame));
             return DHJassFlow.Next;
         }
     }

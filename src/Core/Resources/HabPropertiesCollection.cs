@@ -69,7 +69,8 @@ namespace DotaHIT.Core.Resources
         }
 
         /// <summary>
-        /// Adds the rows and keys that are missing here; values already here are kept.
+        /// Adds the rows and keys that are missing here; values already here are kept. The rows
+        /// added are copies, so the merged collection never changes the other's rows.
         /// </summary>
         public void Merge(HabPropertiesCollection hpc)
         {
@@ -77,11 +78,10 @@ namespace DotaHIT.Core.Resources
             {
                 HabProperties hp = this[other.name];
                 if (hp == null)
-                    rows.Add(other.name, other);
-                else
-                    foreach (KeyValuePair<string, object> kvp in other)
-                        if (!hp.ContainsKey(kvp.Key))
-                            hp.Add(kvp.Key, kvp.Value);
+                    Add(other.name, hp = new HabProperties());
+                foreach (KeyValuePair<string, object> kvp in other)
+                    if (!hp.ContainsKey(kvp.Key))
+                        hp.Add(kvp.Key, kvp.Value);
             }
         }
 
