@@ -37,6 +37,16 @@ namespace DotaHIT.Core.Resources
             }
         }
 
+        /// <summary>
+        /// Adds the other's keys that are missing here; values already here are kept.
+        /// </summary>
+        public void Merge(HabProperties other)
+        {
+            foreach (KeyValuePair<string, object> kvp in other)
+                if (!ContainsKey(kvp.Key))
+                    Add(kvp.Key, kvp.Value);
+        }
+
         public object GetValue(string key)
         {
             return this[key];

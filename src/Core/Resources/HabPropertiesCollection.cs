@@ -79,9 +79,7 @@ namespace DotaHIT.Core.Resources
                 HabProperties hp = this[other.name];
                 if (hp == null)
                     Add(other.name, hp = new HabProperties());
-                foreach (KeyValuePair<string, object> kvp in other)
-                    if (!hp.ContainsKey(kvp.Key))
-                        hp.Add(kvp.Key, kvp.Value);
+                hp.Merge(other);
             }
         }
 

@@ -35,9 +35,7 @@ namespace DotaHIT.DatabaseModel.DataTypes
             {
                 HabProperties row = DHMpqDatabase.UnitSlkDatabase[table][id];
                 if (row != null)
-                    foreach (KeyValuePair<string, object> kvp in row)
-                        if (!record.ContainsKey(kvp.Key))
-                            record.Add(kvp.Key, kvp.Value);
+                    record.Merge(row);
             }
             return record;
         }

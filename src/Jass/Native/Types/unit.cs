@@ -90,10 +90,13 @@ namespace DotaHIT.Jass.Native.Types
             DBABILITIES previous = acquiredAbilities;
             acquiredAbilities = new DBABILITIES();
             foreach (string id in abilities)
-                if (previous.Find(id) == null)
+            {
+                DBABILITY made = previous.Find(id);
+                if (made == null)
                     acquiredAbilities.AddEx(id, 1);
                 else
-                    acquiredAbilities.Add(previous.Find(id));
+                    acquiredAbilities.Add(made);
+            }
             acquiredAbilities.AddRange(heroAbilities);
             foreach (DBABILITY ability in acquiredAbilities)
                 ability.Owner = this;
