@@ -68,15 +68,17 @@ namespace DotaHIT.Tests
                     call SetUnitPathing(hero, false)
                     call ShowUnit(hero, false)
                     set b[4] = GetOwningPlayer(hero) == Player(0)
+                    call SetUnitState(hero, UNIT_STATE_LIFE, 0)
                     set b[5] = ReviveHero(hero, 0, 0, false)
+                    set r[5] = GetUnitState(hero, UNIT_STATE_LIFE)
                 endfunction
                 """));
-            Assert.Contains("[DUMMY] Revive heroTest Hero", printed);
+            Assert.Equal("", printed);
             unit hero = (unit)Global("hero").HandleValue;
             Assert.Equal(new object[] { "Test Hero", "Test Hero" }, new[] { Global("s", 0).StringValue, Global("s", 1).StringValue });
             Assert.Equal(new[] { 200, 150, 251518, 303132, 1, 1, 1, 3, 3, 0 }, Enumerable.Range(0, 10).Select(k => Global("i", k).IntValue));
             Assert.Equal(250, hero.xp);
-            Assert.Equal(new[] { 700.5, 700, 312, 500, 1250 }, Enumerable.Range(0, 5).Select(k => Global("r", k).RealValue));
+            Assert.Equal(new[] { 700.5, 700, 312, 500, 1250, 800 }, Enumerable.Range(0, 6).Select(k => Global("r", k).RealValue));
             Assert.Equal(new[] { true, false, true, false, true, true }, Enumerable.Range(0, 6).Select(k => Global("b", k).BoolValue));
             Assert.Equal(new[] { "AHad", "Avul" }, hero.abilities);
             Assert.False(hero.pathing || hero.isVisible);
@@ -149,11 +151,20 @@ namespace DotaHIT.Tests
             player owner = player.players[7], ally = player.players[8], enemy = player.players[9];
             owner.setAlliance(ally, alliancetype.ALLIANCE_PASSIVE, true);
             unit hero = new unit("H000", owner), friend = new unit("hfoo", owner), allied = new unit("hfoo", ally), foe = new unit("hfoo", enemy);
-            new UnitAuraEnvironment(new[] { hero, friend, allied, foe }).BeginInteraction();
+            UnitAuraEnvironment environment = new UnitAuraEnvironment(new[] { hero, friend, allied, foe });
+            environment.BeginInteraction();
             DBABILITY aura = Assert.Single(hero.Buffs);
             Assert.IsType<DevotionAura>(aura);
             Assert.Same(aura, Assert.Single(friend.Buffs));
             Assert.Same(aura, Assert.Single(allied.Buffs));
+            Assert.Empty(foe.Buffs);
+
+            unit outsider = new unit("H000", owner);
+            new UnitAuraEnvironment(new[] { outsider, friend }).BeginInteraction();
+            environment.EndInteraction();
+            Assert.Empty(hero.Buffs);
+            Assert.Same(Assert.Single(outsider.Buffs), Assert.Single(friend.Buffs));
+            Assert.Empty(allied.Buffs);
             Assert.Empty(foe.Buffs);
         }
     }

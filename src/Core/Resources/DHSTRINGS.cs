@@ -33,9 +33,9 @@ namespace DotaHIT.Core.Resources
 						string val = "";
 						while ((line = reader.ReadLine()) != "}")
 							val += val.Length > 0 ? Environment.NewLine + line : line;
-						// Stored under "TRIGSTR_" plus the id, so lookups use the same form the
-						// map data uses.
-						result.Add("TRIGSTR_" + name, val);
+						// Stored under "TRIGSTR_" plus the id padded to three digits, the form the
+						// map data uses ("STRING 1" is "TRIGSTR_001").
+						result.Add("TRIGSTR_" + int.Parse(name).ToString("000"), val);
 					}
 				}
 			}

@@ -44,7 +44,11 @@ namespace DotaHIT.DatabaseModel.Environment
 
         public void EndInteraction()
         {
-
+            // Takes back from every unit of the environment the buffs its members' auras gave.
+            foreach (unit u in this)
+                foreach (DBABILITY d in u.acquiredAbilities.GetSpecific(AbilitySpecs.IsAura, AbilityMatchType.Intersects, TargetType.Self | TargetType.Friend | TargetType.Ally | TargetType.Allies))
+                    foreach (unit au in this)
+                        au.Buffs.RemoveAll(b => b == d);
         }
     }
 }

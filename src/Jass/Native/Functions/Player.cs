@@ -395,9 +395,9 @@ namespace DotaHIT.Jass.Native.Functions
         protected override DHJassValue Run()
         {
             var t = args["whichHero"].HandleValue as Native.Types.unit;
-            // Placeholder that only logs, and it always reports success. Unlike the other natives,
-            // t is used without a null check.
-            Console.WriteLine("[DUMMY] Revive hero" + (string)t.name);
+            // Brings the hero back with full life and always reports success. Unlike the other
+            // natives, t is used without a null check.
+            t.SetLife(t.max_hp.Value);
             return new DHJassBoolean(null, true);
         }
     }
