@@ -27,9 +27,8 @@ namespace DotaHIT.DatabaseModel.Environment
         {
             foreach (unit u in this)
             {
-                // Only auras that can target the holder or its friends or allies are taken; each
-                // unit's own aura is checked against itself too.
-                DBABILITIES aur = u.acquiredAbilities.GetSpecific(AbilitySpecs.IsAura, AbilityMatchType.Intersects, TargetType.Self | TargetType.Friend | TargetType.Ally | TargetType.Allies);
+                // Each unit's own aura is checked against itself too.
+                DBABILITIES aur = GetAuras(u);
                 foreach (DBABILITY d in aur)
                 {
                     foreach (unit au in this)
@@ -46,9 +45,17 @@ namespace DotaHIT.DatabaseModel.Environment
         {
             // Takes back from every unit of the environment the buffs its members' auras gave.
             foreach (unit u in this)
-                foreach (DBABILITY d in u.acquiredAbilities.GetSpecific(AbilitySpecs.IsAura, AbilityMatchType.Intersects, TargetType.Self | TargetType.Friend | TargetType.Ally | TargetType.Allies))
+                foreach (DBABILITY d in GetAuras(u))
                     foreach (unit au in this)
                         au.Buffs.RemoveAll(b => b == d);
+        }
+
+        /// <summary>
+        /// Only auras that can target the holder or its friends or allies are taken.
+        /// </summary>
+        private static DBABILITIES GetAuras(unit u)
+        {
+            return u.acquiredAbilities.GetSpecific(AbilitySpecs.IsAura, AbilityMatchType.Intersects, TargetType.Self | TargetType.Friend | TargetType.Ally | TargetType.Allies);
         }
     }
 }
