@@ -155,6 +155,7 @@ namespace DotaHIT.Tests
                     local trigger exact = CreateTrigger()
                     local trigger expire = CreateTrigger()
                     local timer tm = CreateTimer()
+                    local timer both = CreateTimer()
                     set b[0] = IsTriggerEnabled(t)
                     call DisableTrigger(t)
                     set b[1] = IsTriggerEnabled(t)
@@ -165,6 +166,8 @@ namespace DotaHIT.Tests
                     call TriggerRegisterTimerExpireEvent(expire, tm)
                     call TriggerAddAction(expire, function OnExpire)
                     call TimerStart(tm, 0.1, false, null)
+                    call TimerStart(both, 0.1, false, function OnTimerEvent)
+                    call TriggerRegisterTimerExpireEvent(expire, both)
                     call TriggerRegisterPlayerChatEvent(exact, Player(0), "-go", true)
                     call TriggerAddAction(exact, function OnExact)
                     set partial = CreateTrigger()
@@ -185,7 +188,7 @@ namespace DotaHIT.Tests
             Assert.Equal("let's -go now", Global("chat").StringValue);
             DHJassExecutor.RunFunction("DisablePartial");
             Current.player.OnChat("-go");
-            Assert.Equal(new object[] { 1, 1, 2, 2 }, Values("i", 4, v => v.IntValue));
+            Assert.Equal(new object[] { 2, 2, 2, 2 }, Values("i", 4, v => v.IntValue));
         }
 
         [Fact]

@@ -246,8 +246,10 @@ namespace DotaHIT.Core.Resources
                     DHMpqFile datafile = GetFile(filename, false);
                     if (!(datafile.IsNull))
                     {
-                        // Every file found here is decoded as BLP, whatever its extension says.
-                        bitmap = BlpLib.BlpLibWrapper.BlpToBitmap(datafile.GetStream(), pf);
+                        // A .tga file is decoded as TGA, every other file found here as BLP.
+                        bitmap = string.Equals(Path.GetExtension(filename), ".tga", System.StringComparison.OrdinalIgnoreCase)
+                            ? TgaLoader.BitmapFromTga(datafile.GetStream())
+                            : BlpLib.BlpLibWrapper.BlpToBitmap(datafile.GetStream(), pf);
                         dhImages.Add(filename, bitmap);
                         return bitmap;
                     }
@@ -408,14 +410,14 @@ namespace DotaHIT.Core.Resources
 		public static Regex GetRegex(string pattern, bool caseSensitive, bool compiled)
 		{
 			Regex regex;
-			if (!RegexCache.TryGetValue(pattern, out regex))
+			RegexOptions options = (caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase) | (compiled ? RegexOptions.Compiled : RegexOptions.None);
+			// The cache holds one Regex per pattern: one built with other options is replaced.
+			if (!RegexCache.TryGetValue(pattern, out regex) || regex.Options != options)
 			{
-				// The cache key is the pattern alone, so a later call with other options for the
-				// same pattern gets the first Regex built.
-				regex = new Regex(pattern, (caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase) | (compiled ? RegexOptions.Compiled : RegexOptions.None));
+				regex = new Regex(pattern, options);
 				// The dictionary has no locking, so concurrent first calls for one pattern can
-				// throw on Add.
-				RegexCache.Add(pattern, regex);
+				// race on it.
+				RegexCache[pattern] = regex;
 			}
 			
 			return regex;
@@ -430,10 +432,10 @@ namespace DotaHIT.Core.Resources
 		public static Regex GetRegex(string pattern)
 		{
 			Regex regex;
-			if (!RegexCache.TryGetValue(pattern, out regex))
+			if (!RegexCache.TryGetValue(pattern, out regex) || regex.Options != RegexOptions.None)
 			{
 				regex = new Regex(pattern);
-				RegexCache.Add(pattern, regex);
+				RegexCache[pattern] = regex;
 			}
 
 			return regex;

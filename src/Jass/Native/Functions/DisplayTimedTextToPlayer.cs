@@ -14,7 +14,7 @@ namespace DotaHIT.Jass.Native.Functions
         public DisplayTimedTextToPlayer()
         {
             // takes handle player, real x, real y, real duration, string message
-            CreateArguments(new DHJassHandle("player"), new DHJassInt("x", 0), new DHJassInt("y", 0), new DHJassInt("duration", 0), new DHJassString("message"));
+            CreateArguments(new DHJassHandle("player"), new DHJassReal("x", 0.0), new DHJassReal("y", 0.0), new DHJassReal("duration", 0.0), new DHJassString("message"));
         }
 
         /// <summary>

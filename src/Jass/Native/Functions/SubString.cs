@@ -24,7 +24,8 @@ namespace DotaHIT.Jass.Native.Functions
             // Native for taking part of a string. End is exclusive, so source "abcdef" with start
             // 1 and end 4 gives "bcd".
             int sourceLength = args["source"].StringValue.Length;
-            int startIndex = args["start"].IntValue;
+            // A negative start is taken as the string's first character.
+            int startIndex = Math.Max(args["start"].IntValue, 0);
             // End is clamped to the length, so an end past the string just cuts at the last
             // character.
             int endIndex = Math.Min(args["end"].IntValue, sourceLength);

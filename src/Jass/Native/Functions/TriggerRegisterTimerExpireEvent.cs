@@ -37,9 +37,9 @@ namespace DotaHIT.Jass.Native.Functions
             // script.
             Types.triggerevent evt = new Types.triggerevent(trig);
 
-            // The timer's callback is replaced, so a handler passed earlier through TimerStart no
-            // longer runs.
-            timer.SetCallback(evt.OnEvent);
+            // The trigger runs beside the timer's callback, so a handler passed through TimerStart
+            // still runs.
+            timer.AddExpireEvent(evt.OnEvent);
             return new DHJassHandle(null, evt.handle);
         }
     }

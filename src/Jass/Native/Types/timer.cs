@@ -7,8 +7,8 @@ using DotaHIT.Jass.Native.Events;
 namespace DotaHIT.Jass.Native.Types
 {
     /// <summary>
-    /// A timer of the game, running in real time. When it expires it calls its callback with
-    /// {"timer": this timer}; a periodic one starts again.
+    /// A timer of the game, running in real time. When it expires it calls its callback, then the
+    /// expire events of triggers, with {"timer": this timer}; a periodic one starts again.
     /// </summary>
     public class timer : agent
     {
@@ -17,7 +17,7 @@ namespace DotaHIT.Jass.Native.Types
         private double timeout;
         private bool periodic;
         private int run;
-        private DHJassEventHandler callback;
+        private DHJassEventHandler callback, expireEvents;
 
         /// <summary>
         /// Seconds since the timer started, or since its last period; its timeout once it has expired.
@@ -38,6 +38,14 @@ namespace DotaHIT.Jass.Native.Types
         public void SetCallback(DHJassEventHandler handler)
         {
             callback = handler;
+        }
+
+        /// <summary>
+        /// Expire events stay beside the callback: each added one runs on every expiry.
+        /// </summary>
+        public void AddExpireEvent(DHJassEventHandler handler)
+        {
+            expireEvents += handler;
         }
 
         public void start(double timeout, bool periodic)
@@ -67,7 +75,7 @@ namespace DotaHIT.Jass.Native.Types
                     watch.Restart();
                 else
                     watch.Stop();
-                callback?.Invoke(this, new DHJassEventArgs(new Dictionary<string, object> { { "timer", this } }));
+                (callback + expireEvents)?.Invoke(this, new DHJassEventArgs(new Dictionary<string, object> { { "timer", this } }));
             }
         }
 
