@@ -431,14 +431,7 @@ namespace DotaHIT.Core.Resources
 		 /// <seealso cref="System.Text.RegularExpressions.RegexOptions.Compiled"/>
 		public static Regex GetRegex(string pattern)
 		{
-			Regex regex;
-			if (!RegexCache.TryGetValue(pattern, out regex) || regex.Options != RegexOptions.None)
-			{
-				regex = new Regex(pattern);
-				RegexCache[pattern] = regex;
-			}
-
-			return regex;
+			return GetRegex(pattern, true, false);
 		}
 		#endregion
 	}
