@@ -20,7 +20,7 @@ namespace DotaHIT.Jass.Native.Functions
         protected override DHJassValue Run()
         {
             // DotaHIT doesn't have camera
-            return new DHJassReal(null, (double)map.maxY);
+            return new DHJassReal(null, map.maxY);
         }
     }
     #endregion

@@ -21,7 +21,7 @@ namespace DotaHIT.Jass.Native.Functions
         protected override DHJassValue Run()
         {
             // DotaHIT doesn't have camera
-            return new DHJassReal(null, (double)map.minY);
+            return new DHJassReal(null, map.minY);
         }
     }
     #endregion

@@ -21,9 +21,9 @@ namespace DotaHIT.Jass.Native.Functions
 
         protected override DHJassValue Run()
         {
-            // The parsed value is cast through OrderID to int, so the result matches the IDs that
-            // GetIssuedOrderId returns.
-            return new DHJassInt(null, (int)(OrderID)orderid.Parse(args["orderIdString"].StringValue));
+            // The parsed OrderID is cast to int, so the result matches the IDs that GetIssuedOrderId
+            // returns.
+            return new DHJassInt(null, (int)orderid.Parse(args["orderIdString"].StringValue));
         }
     }
 }

@@ -262,12 +262,11 @@ namespace DotaHIT.Jass.Native.Functions
             var hero = args["whichHero"].HandleValue as Types.unit;
             if (hero == null) return new DHJassInt(null, 0);
 
-            // With bonuses the figure is the hero's full strength, cast through double and
-            // truncated toward zero, so 24.9 becomes 24. Without bonuses it is the base attribute
-            // from get_naked_attr.
+            // With bonuses the figure is the hero's full strength, truncated toward zero, so
+            // 24.9 becomes 24. Without bonuses it is the base attribute from get_naked_attr.
             return new DHJassInt(null,
                 args["includeBonuses"].BoolValue
-                    ? (int)(double) hero.strength
+                    ? (int)hero.strength
                     : hero.get_naked_attr(DatabaseModel.DataTypes.PrimAttrType.Str));
         }
     }
@@ -306,7 +305,7 @@ namespace DotaHIT.Jass.Native.Functions
 
             return new DHJassInt(null,
                 args["includeBonuses"].BoolValue
-                    ? (int)(double) hero.agility
+                    ? (int)hero.agility
                     : hero.get_naked_attr(DatabaseModel.DataTypes.PrimAttrType.Agi));
         }
     }
@@ -344,7 +343,7 @@ namespace DotaHIT.Jass.Native.Functions
 
             return new DHJassInt(null,
                 args["includeBonuses"].BoolValue
-                    ? (int)(double) hero.intelligence
+                    ? (int)hero.intelligence
                     : hero.get_naked_attr(DatabaseModel.DataTypes.PrimAttrType.Int));
         }
     }
@@ -380,7 +379,7 @@ namespace DotaHIT.Jass.Native.Functions
         {
             var hero = args["whichHero"].HandleValue as Types.unit;
             if (hero == null) return new DHJassInt(null, 0);
-            return new DHJassInt(null, (int) hero.Level);
+            return new DHJassInt(null, hero.Level);
         }
     }
 
@@ -417,7 +416,7 @@ namespace DotaHIT.Jass.Native.Functions
             switch (sn)
             {
                 case "UNIT_STATE_LIFE":
-                    return new DHJassReal(null, (double)u.hp);
+                    return new DHJassReal(null, u.hp);
                 case "UNIT_STATE_MANA":
                     // The mana query answers with max_mana, not current mana, truncated to a whole
                     // number before being widened back to a real. For example, a max_mana of 312.7
@@ -511,7 +510,7 @@ namespace DotaHIT.Jass.Native.Functions
             }
             else
             {
-                return new DHJassInt(null, (int) (u.points));
+                return new DHJassInt(null, u.points);
             }
         }
     }
