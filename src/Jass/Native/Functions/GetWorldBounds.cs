@@ -1,3 +1,4 @@
+using DotaHIT.Jass.Native.Constants;
 using DotaHIT.Jass.Native.Types;
 using DotaHIT.Jass.Types;
 
@@ -22,7 +23,7 @@ namespace DotaHIT.Jass.Native.Functions
         {
             // Native for the world bounds. It returns a fixed box from -500 to 500 on both axes,
             // and a new rect handle is made on every call.
-            var rect = new rect(-500.0, -500.0, 500.0, 500.0);
+            var rect = new rect(map.minX, map.minY, map.maxX, map.maxY);
 
             return new DHJassHandle(null, rect.handle);
         }
