@@ -56,7 +56,6 @@ namespace DotaHIT.Core.Resources
         public static string GetWEAbilityStatsString(string fieldname)
         {
             HabPropertiesCollection hpcAbilityMetaData = DHMpqDatabase.AbilitySlkDatabase["MetaData"];
-            HabProperties wesDB = DHMpqDatabase.EditorDatabase["Data"]["WorldEditStrings"];
             foreach (HabProperties p in hpcAbilityMetaData)
                 if (p.GetStringValue("field") == fieldname)
                 {

@@ -20,10 +20,8 @@ namespace DotaHIT.Jass.Native.Functions
         protected override DHJassValue Run()
         {
             // Native that runs a script function by name. Its return value is thrown away.
-            DHJassValue retval = null;
-
             // TryCallFunction is used so that an unknown name does not stop the calling script.
-            DHJassExecutor.TryCallFunction(args["funcName"].StringValue, out retval);
+            DHJassExecutor.TryCallFunction(args["funcName"].StringValue, out _);
 
             return null;
         }
